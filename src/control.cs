@@ -82,7 +82,7 @@ public class control : UnityEngine.MonoBehaviour
 		// Only slot 0 of the 20 camera targets is set here; the others stay at the origin.
 		ref var temp = ref partsTarget[0];
 		temp = new UnityEngine.Vector3(0, 0.18f, 0);
-		setCameraTarget(1);
+		setCameraTarget(0);
 		UnityEngine.Application.ExternalCall("helloUnity", (1));
 	}
 
@@ -469,19 +469,18 @@ public class control : UnityEngine.MonoBehaviour
 			yield break;
 		}
 		yield return w;
-		// On error the counter stays at 1, which keeps the "Saving ScreenShot ..." label shown and
-		// the screenshot buttons hidden; only success resets it to 0.
+		// Either answer resets the counter to 0, bringing the screenshot buttons back.
 		if (!(null == w.error)) {
 			UnityEngine.Application.ExternalCall("newScreenShot", ("error"));
 		} else {
 			UnityEngine.Application.ExternalCall("newScreenShot", (screenShotFileName));
-			takingScreenShot = 0;
 		}
+		takingScreenShot = 0;
 	}
 
 	public virtual void Main () 
 	{
 	}
 
-	private string[] showModeButtonText = new string[] { "Hide explanation order", "Show explanation order" }; 
+	private string[] showModeButtonText = new string[] { "Show explanation order", "Hide explanation order" }; 
 }

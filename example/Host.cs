@@ -9,8 +9,8 @@ using UnityEngine;
 
 public static class Host
 {
-	// The scene, with a MeshFilter and a Renderer for each part; the page's setAppPath and empty
-	// setOptionDescText go to control before the first frame.
+	// The scene, with a MeshFilter and a Renderer for each part; the page's setAppPath goes to control
+	// before the first frame.
 	public static void Build(string appPath, params string[] parts)
 	{
 		Player.Clear();
@@ -39,7 +39,6 @@ public static class Host
 		gate.AddComponent<TriggerSound>().Celldooropensound = new AudioClip { name = "Celldooropensound" };
 		gate.AddComponent<AudioSource>();
 		viewer.SendMessage("setAppPath", appPath);
-		viewer.SendMessage("setOptionDescText", "");
 	}
 
 	public static void Main(string[] parts)

@@ -21,7 +21,7 @@ public class control : UnityEngine.MonoBehaviour
 
 	private int currentComboId ;
 
-	private string optionDescText ;
+	private string optionDescText = "";
 
 	private int optionDescColor ;
 

@@ -150,6 +150,7 @@ public class Jobs
 	public void DescriptionBoxShowsGrowsFlashesAndScrolls()
 	{
 		Scene();
+		Assert.DoesNotContain("Exception", Console(() => Frames(1)));
 		Send("setOptionDescText", "hello");
 		Frames(60);
 		Assert.Contains(GUI.drawn, d => d.kind == "label" && d.text == "hello");

@@ -80,8 +80,7 @@ public class control : UnityEngine.MonoBehaviour
 			}
 			partsNamesArr[UnityScript.Lang.Extensions.get_length(partsNamesArr) - 1] = filter.name;}
 		// Only slot 0 of the 20 camera targets is set here; the others stay at the origin.
-		ref var temp = ref partsTarget[0];
-		temp = new UnityEngine.Vector3(0, 0.18f, 0);
+		partsTarget[0] = new UnityEngine.Vector3(0, 0.18f, 0);
 		setCameraTarget(0);
 		UnityEngine.Application.ExternalCall("helloUnity", (1));
 	}
@@ -278,25 +277,22 @@ public class control : UnityEngine.MonoBehaviour
 		if (flashBoxVal < 2) {
 			if (flashBoxVal < 1) {
 				flashBoxVal += 2 * UnityEngine.Time.deltaTime;
-				var c = 1 - flashBoxVal;
-				var color0 = UnityEngine.GUI.color;
-				color0.a = c;
-				UnityEngine.GUI.color = color0;
+				var color = UnityEngine.GUI.color;
+				color.a = 1 - flashBoxVal;
+				UnityEngine.GUI.color = color;
 				if (flashBoxVal >= 1) {
 					optionDescColor = 0;
 				}
 			} else {
 				flashBoxVal += 2 * UnityEngine.Time.deltaTime;
 				if (flashBoxVal >= 2) {
-					var c = 1;
-					var color1 = UnityEngine.GUI.color;
-					color1.a = c;
-					UnityEngine.GUI.color = color1;
+					var color = UnityEngine.GUI.color;
+					color.a = 1;
+					UnityEngine.GUI.color = color;
 				} else {
-					var c = flashBoxVal - 1;
-					var color2 = UnityEngine.GUI.color;
-					color2.a = c;
-					UnityEngine.GUI.color = color2;
+					var color = UnityEngine.GUI.color;
+					color.a = flashBoxVal - 1;
+					UnityEngine.GUI.color = color;
 				}
 			}
 		}

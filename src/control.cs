@@ -259,9 +259,9 @@ public class control : UnityEngine.MonoBehaviour
 		this.optionDescText = coerceToString(text);
 	}
 
-	public virtual void setOptionDescColor (object colorr) 
+	public virtual void setOptionDescColor (object color) 
 	{
-		optionDescColor = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(colorr);
+		optionDescColor = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(color);
 	}
 
 	public virtual void startFlashBox () 
@@ -344,18 +344,18 @@ public class control : UnityEngine.MonoBehaviour
 				UnityEngine.GUI.Label(new UnityEngine.Rect(180, 420, 125, 20), "Saving ScreenShot ...");
 			}
 			if (optionDescText.Length > 0) {
-				var content0 = new UnityEngine.GUIContent(optionDescText);
+				var content = new UnityEngine.GUIContent(optionDescText);
 				UnityEngine.GUI.contentColor = new UnityEngine.Color(optionDescColor, optionDescColor, optionDescColor);
 				// Measures the text at full width; if it exceeds the height cap the box is clamped
 				// and the text narrowed by 15 pixels to leave room for the scroll bar, then
 				// remeasured at that width for the scroll content.
-				var height0 = mySkin.box.CalcHeight(content0, 560);
+				var boxHeight = mySkin.box.CalcHeight(content, 560);
 				var descWidth = 560;
-				if (height0 > maxHeight) {
-					height0 = maxHeight;
+				if (boxHeight > maxHeight) {
+					boxHeight = maxHeight;
 					descWidth = 545;
 				}
-				var totalHeight = mySkin.box.CalcHeight(content0, descWidth);
+				var totalHeight = mySkin.box.CalcHeight(content, descWidth);
 				updateFlashBox();
 				var insidePlayer = false;
 				// Treats the player as the 600 by 450 pixel area from the screen origin; leaving
@@ -379,7 +379,7 @@ public class control : UnityEngine.MonoBehaviour
 				}
 				if (mouseOverPlayer) {
 					var e = UnityEngine.Event.current;
-					if (new UnityEngine.Rect(10, 10, 580, height0).Contains(e.mousePosition)) {
+					if (new UnityEngine.Rect(10, 10, 580, boxHeight).Contains(e.mousePosition)) {
 						// Hover state changes only while the left button is up, so dragging the
 						// scroll bar outside the box does not collapse it.
 						if (!(UnityEngine.Input.GetMouseButton(0))) {
@@ -394,7 +394,7 @@ public class control : UnityEngine.MonoBehaviour
 					}
 				}
 				// maxHeight set here takes effect on the next GUI pass, since this pass already
-				// clamped height0.
+				// clamped boxHeight.
 				if (optionDescColor == 1) {
 					maxHeight = 350;
 					mySkin.box.normal.background = box2Texture;
@@ -402,9 +402,9 @@ public class control : UnityEngine.MonoBehaviour
 					maxHeight = 80;
 					mySkin.box.normal.background = box1Texture;
 				}
-				UnityEngine.GUI.Label(new UnityEngine.Rect(10, 10, 580, height0), "", mySkin.box);
+				UnityEngine.GUI.Label(new UnityEngine.Rect(10, 10, 580, boxHeight), "", mySkin.box);
 				mySkin.scrollView = style;
-				scrollPosition = UnityEngine.GUI.BeginScrollView(new UnityEngine.Rect(10, 10, 580, height0), scrollPosition, new UnityEngine.Rect(0, 0, 0, totalHeight));
+				scrollPosition = UnityEngine.GUI.BeginScrollView(new UnityEngine.Rect(10, 10, 580, boxHeight), scrollPosition, new UnityEngine.Rect(0, 0, 0, totalHeight));
 				UnityEngine.GUI.Label(new UnityEngine.Rect(10, 10, descWidth, totalHeight), optionDescText, mySkin.label);
 				UnityEngine.GUI.EndScrollView();
 			}

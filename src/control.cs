@@ -82,7 +82,7 @@ public class control : UnityEngine.MonoBehaviour
 		// Only slot 0 of the 20 camera targets is set here; the others stay at the origin.
 		partsTarget[0] = new UnityEngine.Vector3(0, 0.18f, 0);
 		setCameraTarget(0);
-		UnityEngine.Application.ExternalCall("helloUnity", (1));
+		UnityEngine.Application.ExternalCall("helloUnity", 1);
 	}
 
 	public virtual void setCameraTarget (object target) 
@@ -99,8 +99,7 @@ public class control : UnityEngine.MonoBehaviour
 	{
 		// A repeated combo id keeps the recorded set so further showPartByName calls add to it; a
 		// new id starts an empty set.
-		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(comboId, currentComboId)) {
-		} else {
+		if (!(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(comboId, currentComboId))) {
 			lastComboArr = new string[0];
 			currentComboId = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(comboId);
 		}
@@ -466,10 +465,10 @@ public class control : UnityEngine.MonoBehaviour
 		}
 		yield return w;
 		// Either answer resets the counter to 0, bringing the screenshot buttons back.
-		if (!(null == w.error)) {
-			UnityEngine.Application.ExternalCall("newScreenShot", ("error"));
+		if (w.error != null) {
+			UnityEngine.Application.ExternalCall("newScreenShot", "error");
 		} else {
-			UnityEngine.Application.ExternalCall("newScreenShot", (screenShotFileName));
+			UnityEngine.Application.ExternalCall("newScreenShot", screenShotFileName);
 		}
 		takingScreenShot = 0;
 	}
